@@ -1,0 +1,7 @@
+namespace Assets.Scripts
+{
+    public static class ArcDefine
+    {
+        public const string AIMR = "AIMR";
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Assets.Scripts
+{
+    public class DesignLayoutView : MonoBehaviour
+    {
+        public Button AINowBtn;
+    }
+}

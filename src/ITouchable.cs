@@ -1,0 +1,6 @@
+namespace Assets.Scripts.CameraControl
+{
+    public interface ITouchable
+    {
+    }
+}
