@@ -14,7 +14,7 @@ namespace Example
     {
         public const float Step = 1 / 60f;
 
-        public readonly GameObject Container, Floor, Ceiling, DesignPage;
+        public readonly GameObject Container, Ceiling, DesignPage;
         public readonly DesignController Design;
         public readonly MainController Main;
         public GameObject Camera, Body;
@@ -55,7 +55,7 @@ namespace Example
             Container.AddComponent<FloorplanerController>();
             var planer = Container.AddComponent<Floorplaner>();
 
-            Floor = Box("Floor", "Floor", new Vector3(0, -0.05f, 0), new Vector3(20, 0.1f, 20));
+            Box("Floor", "Floor", new Vector3(0, -0.05f, 0), new Vector3(20, 0.1f, 20));
             Ceiling = Box("Ceiling", "Ceiling", new Vector3(0, 2.55f, 0), new Vector3(20, 0.1f, 20));
             foreach (var (name, centre, size) in new[]
             {
