@@ -137,7 +137,10 @@ namespace Assets.Scripts.CameraControl
                 //definde for check click
                 if (GameObject.Find("ControllerContainer").GetComponent<DesignController>() && isDown)
                     GameObject.Find("ControllerContainer").GetComponent<DesignController>().Cam3Dtouch(touchObject, true);
+                DoubleTapToMove(touchObject);
             }
+            lastTouchUpPosition = touchObject.Touch.position;
+            lastTouchUpTime = Time.time;
             isDown = false;
             GameObject.Find("ControllerContainer").GetComponent<DesignController>().HideUI(true, true);
         }
