@@ -107,6 +107,11 @@ namespace Assets.Scripts.CameraControl
             // Screen.height / 2 is integer division before the float multiply.
             var yPos = _cameraComponent.orthographicSize * -touchPositionDelta.y / (Screen.height / 2);
             var xPos = _cameraComponent.orthographicSize * _cameraComponent.aspect * -touchPositionDelta.x / (Screen.width / 2);
+            // The bounds are world x and z, so the drag is turned into world axes first; after a
+            // quarter-turn snap the camera's local x runs along world z.
+            Vector3 worldDelta = _cameraGameObject.transform.rotation * new Vector3(xPos, yPos);
+            xPos = worldDelta.x;
+            yPos = worldDelta.z;
 
             // Panning is bounded per axis: movement that would push further past the limit is
             // zeroed, but movement back toward the centre is always allowed. The camera can
@@ -140,11 +145,9 @@ namespace Assets.Scripts.CameraControl
                 }
             }
 
-            // The drag's Y becomes the local Y of the top-down camera; with Space.Self this maps
-            // to world Z, which is why the bound checks read position.z.
-            Vector3 touchPositionVector = new Vector3(xPos, yPos);
+            Vector3 touchPositionVector = new Vector3(xPos, 0, yPos);
 
-            _cameraGameObject.transform.Translate(touchPositionVector, Space.Self);
+            _cameraGameObject.transform.Translate(touchPositionVector, Space.World);
             // Storing the new position makes each drag frame apply only its own delta, not the
             // total since touch down.
             lastTouchPosition = touchObject.Touch.position;
@@ -183,7 +186,8 @@ namespace Assets.Scripts.CameraControl
             if (GameObject.Find("ControllerContainer") != null)
             {
                 GameObject.Find("ControllerContainer").GetComponent<MainController>().EnableNormalFilter();
-                GameObject.Find("ControllerContainer").GetComponent<DesignController>().ShowFloorGraphics(true);
+                if (GameObject.Find("ControllerContainer").GetComponent<DesignController>())
+                    GameObject.Find("ControllerContainer").GetComponent<DesignController>().ShowFloorGraphics(true);
             }
         }
 

@@ -142,7 +142,8 @@ namespace Assets.Scripts.CameraControl
             lastTouchUpPosition = touchObject.Touch.position;
             lastTouchUpTime = Time.time;
             isDown = false;
-            GameObject.Find("ControllerContainer").GetComponent<DesignController>().HideUI(true, true);
+            if (GameObject.Find("ControllerContainer").GetComponent<DesignController>())
+                GameObject.Find("ControllerContainer").GetComponent<DesignController>().HideUI(true, true);
         }
 
         public void OnTouchDragEnd(TouchObject touchObject)
