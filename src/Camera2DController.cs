@@ -341,11 +341,11 @@ namespace Assets.Scripts.CameraControl
                     // are held off only by isRotating.
                     if (total2DRotation > 40.0f)
                     {
-                        RotateCamera_new(-90.0f);
+                        RotateCamera(-90.0f);
                     }
                     else if (total2DRotation < -40.0f)
                     {
-                        RotateCamera_new(90.0f);
+                        RotateCamera(90.0f);
                     }
                 }
 
@@ -362,7 +362,7 @@ namespace Assets.Scripts.CameraControl
             }
         }
 
-        private void RotateCamera_new(float degrees)
+        private void RotateCamera(float degrees)
         {
 
             if (isRotating)
