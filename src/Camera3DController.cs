@@ -265,10 +265,10 @@ namespace Assets.Scripts.CameraControl
             // per second of sampling, so turn rate matches across screen densities and touch
             // rates.
             float sensitivity = ((Screen.dpi == 0 ? 300f : Screen.dpi) * touch.deltaTime);
-            Vector2 deltaPhase = touch.deltaPosition * Time.deltaTime / sensitivity;
+            Vector2 deltaInches = touch.deltaPosition * Time.deltaTime / sensitivity;
 
-            cameraHead.Rotate(Vector3.right, -deltaPhase.y * turnSpeedDegree, Space.Self);
-            cameraBody.Rotate(Vector3.up, deltaPhase.x * turnSpeedDegree, Space.Self);
+            cameraHead.Rotate(Vector3.right, -deltaInches.y * turnSpeedDegree, Space.Self);
+            cameraBody.Rotate(Vector3.up, deltaInches.x * turnSpeedDegree, Space.Self);
 
             // Only pitch is clamped; yaw is left on the body.
             cameraHead.localEulerAngles = new Vector3(FixAngle(), cameraHead.localEulerAngles.y, cameraHead.localEulerAngles.z);
