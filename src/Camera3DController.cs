@@ -87,7 +87,7 @@ namespace Assets.Scripts.CameraControl
             Position = transform.position;
             prePos = transform.position;
             // Keeps only yaw on the body; pitch lives on the head, so the body stays level.
-            transform.parent.localRotation = Quaternion.Euler(0, transform.parent.transform.localRotation.eulerAngles.y, 0);
+            transform.parent.localRotation = Quaternion.Euler(0, transform.parent.localRotation.eulerAngles.y, 0);
 
             if (GameObject.Find("ControllerContainer").GetComponent<DesignController>() != null)
             {
